@@ -44,7 +44,7 @@ public class ChatController : MonoBehaviour {
 	/// Asks only for messages after lastMessageId. callback may be null, and it runs whether or not
 	/// the request succeeded.
 	/// </summary>
-	public void RefreshMessages(Connection.GeneralCallback callback)
+	public void RefreshMessages(Connection.GeneralCallback callback = null)
 	{
 		if (lastMessageId < 0)
 		{

@@ -273,7 +273,7 @@ public class CloudScore : MonoBehaviour
 		yield return www;
 		if (www.error == null && www.text != "false")
 		{
-			object result = string.Empty;
+			object result = JsonParser.JsonDecode(www.text);
 
 			if (result is Dictionary<string, object>)
 			{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class InAppsPrecio : InAppCore
+public class InAppsPrecio : InAppAndroid
 {
     public const int in_apps_tier_1 = 0;
     public const int in_apps_tier_2 = 1;

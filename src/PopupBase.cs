@@ -4,6 +4,7 @@ public class PopupBase : MonoBehaviour {
 	
 	public delegate void Delegate_OnOutFinished();
 	private Delegate_OnOutFinished callback_Out;
+	public MobileIntegration mobileIntegration;
 	
 	void AnimEventOutComplete(){
 		if (callback_Out != null) {

@@ -23,6 +23,7 @@ public class SingleChat : MonoBehaviour
     public GameObject otherRow;
     public InputField inputText;
     public Transform container;
+    public MobileIntegration mobileIntegration;
     List<GameObject> placedRows;
 
     // Use this for initialization

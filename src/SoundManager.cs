@@ -31,7 +31,7 @@ public class SoundManager : MonoBehaviour
         //Questin answer
         this.sounds["respuesta_si"] = "Sounds/Premio";
         this.sounds["respuesta_no"] = "Sounds/negative";
-        this.sounds["pregunta end"] = "Sounds/load";
+        this.sounds["pregunta_end"] = "Sounds/load";
 
         //Ruleta
         this.sounds["init_ruleta"] = "Sounds/abrir_regalo";

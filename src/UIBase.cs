@@ -9,6 +9,7 @@ public class UIBase : MonoBehaviour
     protected Animator animator;
     private Delegate_OnOutFinished callback_Out;
     float lastBack = 0;
+    public MobileIntegration mobileIntegration;
 
     void Awake()
     {
