@@ -17,6 +17,7 @@ public static class GameScene
 		Part<ChatController>(); Part<InAppsPrecio>(); Part<AdVideoManager>(); Part<InterstialManager>();
 		Part<ServerNotifications>(); Part<FacebookPJusto>(); Part<NewRulet>(); Part<TutorialManager>();
 		CloudScore cloud = Part<CloudScore>();
+		Part<UnityEngine.EventSystems.EventSystem>();
 		EngineHost.Find<God>().GetComponent<Connection>();
 
 		// Screens, popups and the popups container start hidden, as they were in the scene.
@@ -32,6 +33,9 @@ public static class GameScene
 		cloud.RenmetraGameID = new string[] { "1" };
 		cloud.GlobalScoresURL = Connection.precioUrl + "scores.php";
 		cloud.RenmetraCloudSaveURL = Connection.precioUrl + "do.php";
+
+		// The theme popup's re-spin button is the wheel's spin button.
+		EngineHost.Find<QuestionTheme>().startWheel = EngineHost.Find<Wheel>().buttonSpin;
 
 		// The duel's number buttons are labelled with their digits.
 		List<GameObject> numeros = EngineHost.Find<Duel>().butNumeros;
