@@ -20,10 +20,11 @@ public static class GameScene
 		Part<UnityEngine.EventSystems.EventSystem>();
 		EngineHost.Find<God>().GetComponent<Connection>();
 
-		// Screens, popups and the popups container start hidden, as they were in the scene.
+		// Screens, popups, the popups container and the single chat start hidden, as they were in the scene.
 		foreach (UIBase screen in EngineHost.FindAll<UIBase>()) screen.gameObject.SetActive(false);
 		foreach (PopupBase popup in EngineHost.FindAll<PopupBase>()) popup.gameObject.SetActive(false);
 		EngineHost.Find<Popups>().gameObject.SetActive(false);
+		EngineHost.Find<SingleChat>().gameObject.SetActive(false);
 		// Nothing is open yet: the current screen and popup are set at run time.
 		EngineHost.Find<UIController>().uiActual = null;
 		EngineHost.Find<UIController>().previousUI = null;

@@ -125,8 +125,8 @@ public class JSONObject
 
 	private double number()
 	{
-		if (value is double) {
-			return (double)value;
+		if (value is double || value is long) {
+			return System.Convert.ToDouble(value);
 		}
 		if (value is bool) {
 			return (bool)value ? 1 : 0;

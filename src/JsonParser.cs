@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Plain JSON reader and writer over Newtonsoft. Objects decode to Dictionary&lt;string, object&gt;,
-/// arrays to ArrayList, numbers to double, and strings, bools and null as themselves. Text that is
+/// arrays to ArrayList, whole numbers to long and other numbers to double, and strings, bools and null as themselves. Text that is
 /// not one whole JSON value gives null with success false.
 /// </summary>
 public static class JsonParser
@@ -62,6 +62,7 @@ public static class JsonParser
 			}
 			return list;
 		case JTokenType.Integer:
+			return token.Value<long>();
 		case JTokenType.Float:
 			return token.Value<double>();
 		case JTokenType.Null:

@@ -24,6 +24,7 @@ public class Splashscreen : UIBase
             God.cash.initFromUser();
             God.lifes.initFromUser();
             God.powerups.initFromUser();
+            God.logros.updateLogrosFromUser();
             this.initAutoLogin();
         }
         else

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,5 +48,11 @@ public class UIBoxIdiomas : MonoBehaviour
 
         God.SaveLocalPerfil();
         God.popups.idiomas.reprintTick();
+
+        // The server keeps the store too (a login's "lang"), or the next session's profile brings the old one back.
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        form.Add("mid", SystemInfo.deviceUniqueIdentifier);
+        form.Add("lang", this.store.id);
+        God.connection.postUrl(Connection.precioUrl + "login.php", form, delegate(string text, bool success) { });
     }
 }
