@@ -69,13 +69,10 @@ public class ChatController : MonoBehaviour {
 					{
 						foreach(ChatRow cr in j.chatRows)
 						{
-							// A row from an unknown opponent only creates an empty Chat. That row
-							// is not added or counted, and lastMessageId does not advance for it.
 							if (!conversaciones.ContainsKey(cr.idOponente))
 							{
 								conversaciones.Add(cr.idOponente, new Chat(cr.idOponente));
 							}
-							else
 							{
 								// idsMensajeTemp holds ids added this session, so a repeated row
 								// is added once. It is not saved, so after a restart only

@@ -128,6 +128,7 @@ public class Login : UIBase {
 	}
 
 	public void startGameServicesLogin(){
+		this.hasPressedGameServices = false;
 		// send data.
 			
 			Dictionary<string, string> form = new Dictionary<string, string>();

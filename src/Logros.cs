@@ -347,6 +347,7 @@ public class Logros : MonoBehaviour
                 if (!logros.ContainsKey(key)) continue;
                 var l = logros[key];
                 var list = logrosDone[key];
+                l.active = 0;
                 for (int i = 0; i < list.Count; i++)
                 {
                     if (list[i] >= LOGRO_STATE_DONE)

@@ -485,6 +485,7 @@ public class Profile : UIBase
             }
         }else{
             textDescDeseados.SetActive(true);         
+            foreach (Transform child in boxDeseados.transform.FindChild("Content")) Destroy(child.gameObject);
         }
     }
 

@@ -131,7 +131,7 @@ public class Wheel : UIBase
 
     public void ButtonRanking()
     {
-        ScreenSinglePlayerLeaderboard();
+        ScreenLeaderboard();
     }
 
     /// <summary>
