@@ -14,12 +14,15 @@ public static class Commands
 	/// <summary>Runs one command line; false once the run should end.</summary>
 	public static bool Run(string line, TextWriter output)
 	{
-		string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-		if (words.Length == 0 || words[0].StartsWith("#")) return true;
-		string rest = line.Trim().Substring(words[0].Length).Trim();
-		switch (words[0])
+		string command = line.Trim().Split(' ')[0];
+		if (command == "" || command.StartsWith("#")) return true;
+		string rest = line.Trim().Substring(command.Length).Trim();
+		switch (command)
 		{
-			case "tap": Tap(words[1], words[2 < words.Length ? 2 : 1].Split(' ', 2)); break;
+			case "tap":
+				string[] tap = rest.Split(' ', 3);
+				Tap(tap[0], tap[1], tap.Length > 2 ? tap[2] : null);
+				break;
 			case "click": Find(rest).GetComponent<Button>().onClick.Invoke(); break;
 			case "type":
 				string[] target = rest.Split(' ', 2);
@@ -32,25 +35,30 @@ public static class Commands
 			case "wait": EngineHost.RunSeconds(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "show": Show(output); return true;
 			case "quit": return false;
-			default: output.WriteLine("unknown command: " + words[0]); return true;
+			default: output.WriteLine("unknown command: " + command); return true;
 		}
 		EngineHost.RunUntilIdle();
 		return !EngineHost.QuitRequested;
 	}
 
 	/// <summary>Calls a public method on a scene component, as a button's On Click entry does.</summary>
-	static void Tap(string who, string[] methodAndArg)
+	static void Tap(string who, string name, string arg)
 	{
-		if (methodAndArg.Length == 0 || methodAndArg[0] == who) throw new ArgumentException("tap <Component or path> <method> [arg]");
-		Component target = who.Contains("/") ? Behaviours(Find(who)).Find(c => c.GetType().GetMethod(methodAndArg[0]) != null) : Component(who);
-		MethodInfo method = null;
-		foreach (MethodInfo m in target.GetType().GetMethods())
-			if (m.Name == methodAndArg[0] && m.GetParameters().Length <= methodAndArg.Length && (method == null || m.GetParameters().Length > method.GetParameters().Length)) method = m;
-		if (method == null) throw new ArgumentException(target.GetType().Name + " has no public method " + methodAndArg[0]);
+		Component target = who.Contains("/") ? Behaviours(Find(who)).Find(c => Method(c, name, arg) != null) : Component(who);
+		MethodInfo method = target == null ? null : Method(target, name, arg);
+		if (method == null) throw new ArgumentException(who + " has no public method " + name + (arg == null ? "()" : "(arg)"));
 		ParameterInfo[] parameters = method.GetParameters();
 		object[] args = new object[parameters.Length];
-		for (int i = 0; i < args.Length; i++) args[i] = Arg(methodAndArg[1], parameters[i].ParameterType);
+		for (int i = 0; i < args.Length; i++) args[i] = i == 0 && arg != null ? Arg(arg, parameters[i].ParameterType) : parameters[i].DefaultValue;
 		method.Invoke(target, args);
+	}
+
+	/// <summary>The public method of that name that takes the argument given (or none), the rest optional.</summary>
+	static MethodInfo Method(Component target, string name, string arg)
+	{
+		int given = arg == null ? 0 : 1;
+		return Array.Find(target.GetType().GetMethods(), m => m.Name == name && m.GetParameters().Length >= given
+			&& Array.TrueForAll(m.GetParameters(), p => p.Position < given || p.IsOptional));
 	}
 
 	static object Arg(string text, Type type)
