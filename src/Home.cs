@@ -107,7 +107,7 @@ public class Home : UIBase
     }
 
     public void setTimeLifes(){
-		if (God.lifes.Lifes < God.config.init_max_lifes) {
+		if (God.lifes.Lifes < God.config.getMaxLifes()) {
 			// Remaining seconds are time_per_life minus the seconds since LastTime. For example,
 			// 600 - 150 = 450. Once it goes negative it is shown as 0. LastTime is compared with
 			// local DateTime.Now.

@@ -124,6 +124,15 @@ public class Wheel : UIBase
         }
     }
 
+    /// <summary>
+    /// Gives up the match and takes the player home.
+    /// </summary>
+    public void ButtonGiveUp()
+    {
+        God.app.renunciarPartida(God.app.partidaActual.id);
+        ScreenHome(true);
+    }
+
     public void ButtonChat()
     {
         God.chats.CreateNewChat(new ProfileData(God.app.buscaOponente(God.app.partidaActual.id_oponente)));

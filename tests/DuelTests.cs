@@ -4,12 +4,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Plays as two signed-in players: B and A, on their own device folders.</summary>
-public abstract class PlayTest : GameTest
+public abstract class TwoPlayerTest : GameTest
 {
 	protected string devA, devB;
 	protected int match;
 
-	protected PlayTest(ServerFixture f) : base(f) { }
+	protected TwoPlayerTest(ServerFixture f) : base(f) { }
 
 	static string Swap(string key, string value)
 	{
@@ -66,7 +66,7 @@ public abstract class PlayTest : GameTest
 	}
 }
 
-public class DuelTests : PlayTest
+public class DuelTests : TwoPlayerTest
 {
 	const string Percent = "God/uiController/duelo/percentage";
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PowerUpTests : PlayTest
+public class PowerUpTests : TwoPlayerTest
 {
 	static readonly string[] Answers = { "button01", "button02", "button03", "button04" };
 

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-public class ProductTests : PlayTest
+public class ProductTests : TwoPlayerTest
 {
 	const string Row = "God/uiController/profile/boxDeseados/Content/prefabDeseado(Clone)/";
 

@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -16,5 +18,22 @@ public class StartTests : GameTest
 		Start(device);
 		Assert.Contains("screen: Home", Show());
 		Assert.Equal(id, God.Perfil.Id);
+	}
+
+	[Fact]
+	public void SplashStillOpensHomeWhenNoServerAnswers()
+	{
+		string url = Connection.precioUrl;
+		TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+		closed.Start();
+		Connection.precioUrl = "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/";
+		closed.Stop();
+		try
+		{
+			Start();
+			Assert.Contains("screen: Home", Show());
+			Assert.Equal(0, God.Perfil.Id);
+		}
+		finally { Connection.precioUrl = url; }
 	}
 }
