@@ -5,9 +5,12 @@ using Xunit;
 using Rule = InterstialManager.InterstitialCondition;
 using Res = InterstialManager.ConditionResult;
 
-public class AdsTests : GameTest
+public class AdsTests : GameTest, IDisposable
 {
 	public AdsTests(ServerFixture f) : base(f) { }
+
+	/// <summary>The rule list is static: the next scene starts from the shipped rules, not this test's.</summary>
+	public void Dispose() { InterstialManager.LoadConditionList(GameStates.GetTextFile("interstitials")); }
 
 	const InterstialManager.Platform Android = InterstialManager.Platform.GooglePlay;
 	const InterstialManager.KeyPoint PostGame = InterstialManager.KeyPoint.PostGame, DeadPoint = InterstialManager.KeyPoint.GameDeadPoint;
