@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -46,18 +47,26 @@ public class CashController {
 	}
 
 	/// <summary>
-	/// Short of coins nothing is spent: callback(false) runs first, then the coins popup opens (it
-	/// leads to the store), so the popup stays in front of whatever the caller reopens.
+	/// Short of coins nothing is spent: the coins popup opens (it leads to the store) once the
+	/// caller's popup has closed, and callback(false) runs when the coins popup is closed, so what
+	/// the caller reopens then stays in front.
 	/// </summary>
 	public void spendCash(int amount, SpendCallback callback) {
 		if (amount > cash) {
-			callback(false);
-			God.popups.openMonedesPopup(LocaleManager.getLiteral("_monedas_insuficientes"));
+			God.ui.StartCoroutine(shortOfCash(callback));
 			return;
 		}
 		cash -= amount;
 		saveCash();
 		callback(true);
+	}
+
+	// A closing popup hides the popups 0.1 s after its Out animation starts.
+	private IEnumerator shortOfCash(SpendCallback callback) {
+		yield return new WaitForSeconds(0.2f);
+		God.popups.openMonedesPopup(LocaleManager.getLiteral("_monedas_insuficientes"), delegate(bool toStore) {
+			callback(false);
+		});
 	}
 
 	private void saveCash() {

@@ -356,7 +356,7 @@ public class Home : UIBase
 
     public void ButtonMoreVidas()
     {
-        God.popups.OpenPopup(God.popups.vides, null, null);
+        God.popups.OpenPopup(God.popups.vides, null, God.lifes.videsResponse);
     }
 
 	public override void ScreenIn(){

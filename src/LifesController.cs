@@ -102,24 +102,29 @@ public class LifesController : MonoBehaviour {
 	public bool hasLifes(){//	Before any awkward moment, get the popup to work it out (this will ask how to solve the issue: via ad or purchase)
 		var canPlay= false;
 		if (lifes <= 0) {
-			God.popups.OpenPopup (God.popups.vides, null, delegate(int response) {
-				if (response == 0) { //se ha pulsado en cerrar
-					God.ui.OpenUI (God.ui.home, false);
-				} else if (response == 1) { // comprar vidas
-					God.inapps.RequestPurchase (7);
-				} else if (response == 2) { // ver anuncio
-					if (AdVideoManager.isAwardedVideoAvailable("Life-popup")){
-						God.ui.uiActual.LoadingIn();
-						AdVideoManager.ShowAwardedVideo("Life-popup", delegate(string name, int num) {
-							God.lifes.addLife (true);
-							God.ui.uiActual.LoadingOut();
-						});
-					}
-				}
-			});
+			God.popups.OpenPopup (God.popups.vides, null, videsResponse);
 		} else {
 			canPlay= true;
 		}
 		return canPlay;
+	}
+
+	/// <summary>
+	/// The lives popup's answer, from hasLifes and from Home's lives button.
+	/// </summary>
+	public void videsResponse(int response) {
+		if (response == 0) { //se ha pulsado en cerrar
+			God.ui.OpenUI (God.ui.home, false);
+		} else if (response == 1) { // comprar vidas
+			God.inapps.RequestPurchase (7);
+		} else if (response == 2) { // ver anuncio
+			if (AdVideoManager.isAwardedVideoAvailable("Life-popup")){
+				God.ui.uiActual.LoadingIn();
+				AdVideoManager.ShowAwardedVideo("Life-popup", delegate(string name, int num) {
+					God.lifes.addLife (true);
+					God.ui.uiActual.LoadingOut();
+				});
+			}
+		}
 	}
 }

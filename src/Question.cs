@@ -331,6 +331,8 @@ public class Question : UIBase
 			}
 		} else {
 			God.sound.playSound("pregunta_end");
+			isReply = true;
+			isSuccess = false;
 			gotoComplete();
 			Tracker.trackGame("Question", "Time over");
 		}

@@ -88,7 +88,9 @@ public class SinglePlayerLeaderboard : UIBase {
     }
 
 	public override void ScreenIn() {
-		God.ui.OpenUI (God.ui.leaderboard);
+		this.gameObject.SetActive (true);
+		GetComponent<Animator> ().Play ("In");
+		initData ();
 	}
 
 	public override void ScreenOut(Delegate_OnOutFinished _callback)

@@ -138,11 +138,6 @@ public class Wheel : UIBase
         God.chats.CreateNewChat(new ProfileData(God.app.buscaOponente(God.app.partidaActual.id_oponente)));
     }
 
-    public void ButtonRanking()
-    {
-        ScreenLeaderboard();
-    }
-
     /// <summary>
     /// Called by NewRulet with the item it stopped on: item i is God.app.categorias[i]. The crown
     /// (0) opens the token/duel popup, a category loads a question of it and shows its theme popup.

@@ -44,6 +44,13 @@ public class LivesTests : PlayTest
 		Do("wait 1");
 		Assert.Equal("5", TextAt(H + "numLifes"));
 		Assert.Equal("Full", TextAt(H + "timeLifes"));
+
+		Do("tap Home ButtonNewGameSingle", "tap Wheel ButtonCancel", "tap Home ButtonMoreVidas", "tap Vides VideoButton");
+		Assert.Equal("5", TextAt(H + "numLifes"));
+		Do("tap Home ButtonNewGameSingle", "tap Wheel ButtonCancel", "tap Home ButtonMoreVidas");
+		Assert.Contains("purchase com.melrotia.pricemadness.in_apps_refill pending", AdsTests.Printed(() => Do("tap Vides InappButton")));
+		Do("wait 1");
+		Assert.Equal("4", TextAt(H + "numLifes"));
 	}
 
 	[Theory]

@@ -47,5 +47,15 @@ public class PowerUpTests : TwoPlayerTest
 		Do("tap Monedes Cancel", "tap Question usePowerUp 2");
 		Assert.Equal(0, God.cash.Get());
 		Assert.True(Active("question/power2Active"));
+
+		Do("tap Question Reply " + (Pregunta.res + 1), "wait 3", "tap Question Continue 0", "tap Wheel ButtonSpin", "wait 8");
+		string category = TextAt("God/popupsController/questionTheme/category");
+		Do("tap QuestionTheme Cancel");
+		Assert.Contains("popup: Monedes", Show());
+		Do("tap Monedes Cancel");
+		Assert.Contains("popup: QuestionTheme", Show());
+		Assert.Equal(category, TextAt("God/popupsController/questionTheme/category"));
+		Do("tap QuestionTheme Success");
+		Assert.Contains("screen: Question", Show());
 	}
 }

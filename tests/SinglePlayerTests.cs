@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -62,8 +63,10 @@ public class SinglePlayerTests : PlayTest
 		Assert.Equal("1", TextAt(W + "scoreSingle"));
 
 		ToQuestion();
-		ClockAt(null);
+		string printed = AdsTests.Printed(() => { ClockAt(null); Do("wait 2"); });
 		Assert.True(God.ui.question.statComplete.activeSelf);
+		Assert.Single(Regex.Matches(printed, "Time over"));
+		Assert.Single(Regex.Matches(printed, "play load"));
 		Do("tap Question Continue 0");
 		Assert.Contains("popup: ContinueSinglePlayer", Show());
 	}

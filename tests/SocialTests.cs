@@ -151,7 +151,17 @@ public class SocialTests : SocialPartTest
 		AnswerRight();
 		string score = TextAt("God/uiController/wheel/scoreSingle");
 
-		Do("tap Wheel ButtonRanking");
+		const string single = "God/uiController/singlePlayerLeaderboard/";
+		Do("tap Wheel ScreenSinglePlayerLeaderboard");
+		Assert.Contains("screen: SinglePlayerLeaderboard", Show());
+		Assert.Equal(score, TextAt(single + "myScore"));
+		int pos = int.Parse(TextAt(single + "myPosition"));
+		for (int p = (pos - 1) / 10; p > 0; p--) Do("tap SinglePlayerLeaderboard OnNextButton");
+		Assert.Equal(score, Row(single + "content", "TextName", me).Find("TextPoints").GetComponent<Text>().text);
+		Do("tap SinglePlayerLeaderboard buttonBack");
+		Assert.Contains("screen: Wheel", Show());
+
+		Do("tap Wheel ScreenLeaderboard");
 		Assert.Contains("screen: Leaderboard", Show());
 		Assert.Equal(new List<string> { me }, Column(Board + "contentFriends", "TextName"));
 		Assert.True(EngineHost.Find<Leaderboard>().myMedals[0].gameObject.activeSelf);
@@ -167,11 +177,5 @@ public class SocialTests : SocialPartTest
 		Assert.Equal("1", TextAt(Board + "textNumPag"));
 		Assert.True(int.Parse(TextAt(Board + "myPosition")) <= world - 10);
 
-		const string single = "God/uiController/singlePlayerLeaderboard/";
-		Do("tap SinglePlayerLeaderboard initData");
-		Assert.Equal(score, TextAt(single + "myScore"));
-		int pos = int.Parse(TextAt(single + "myPosition"));
-		for (int p = (pos - 1) / 10; p > 0; p--) Do("tap SinglePlayerLeaderboard OnNextButton");
-		Assert.Equal(score, Row(single + "content", "TextName", me).Find("TextPoints").GetComponent<Text>().text);
 	}
 }
