@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 [Serializable]
 public class CPregunta
@@ -100,10 +101,10 @@ public class CPregunta
 			"\",\"id\" : \""+id+
 			"\",\"id_genero\" : \""+id_genero+
 			"\",\"asin\" : \""+asin+
-			"\",\"p1\" : \""+p1+
-			"\",\"p2\" : \""+p2+
-			"\",\"p3\" : \""+p3+
-			"\",\"p4\" : \""+p4+
+			"\",\"p1\" : \""+p1.ToString(CultureInfo.InvariantCulture)+
+			"\",\"p2\" : \""+p2.ToString(CultureInfo.InvariantCulture)+
+			"\",\"p3\" : \""+p3.ToString(CultureInfo.InvariantCulture)+
+			"\",\"p4\" : \""+p4.ToString(CultureInfo.InvariantCulture)+
 			"\",\"store\" : \""+store+
 			"\",\"res\" : \""+res+"\"}\n"
 			;

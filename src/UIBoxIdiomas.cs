@@ -40,6 +40,11 @@ public class UIBoxIdiomas : MonoBehaviour
 
     void OnClickIdioma()
     {
+        // Questions cached for another store are dropped, so the next ones come from this store.
+        if (God.Perfil.Store != this.store.id)
+        {
+            God.app.cachePreguntas.clearCache();
+        }
         God.Perfil.Store = this.store.id;
         God.storeActual = this.store;
 

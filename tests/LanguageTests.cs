@@ -18,10 +18,26 @@ public class LanguageTests : GameTest
 		Do("click " + Row, "tap Idiomas onAccept", "wait 2");
 		Assert.Equal("Llenas", TextAt(Lives));
 		Assert.Equal("es", God.storeActual.id);
+		AssertSpanishQuestion();
 
 		Start(device);
 		Assert.Contains("popup: none", Show());
-		Assert.Equal("Llenas", TextAt(Lives));
+		Assert.Equal("es", LocaleManager.currentLanguage);
 		Assert.Equal("es", God.storeActual.id);
+		AssertSpanishQuestion();
+
+		// The store icon in Options opens the popup again; the same store keeps the cached questions.
+		string cached = God.app.cachePreguntas.getJsonPreguntas();
+		God.popups.OpenPopup(God.popups.idiomas);
+		Do("click " + Row, "tap Idiomas onAccept");
+		Assert.Equal(cached, God.app.cachePreguntas.getJsonPreguntas());
+	}
+
+	void AssertSpanishQuestion()
+	{
+		Do("tap Home ButtonNewGameSingle", "tap Name Success", "tap Wheel ButtonSpin", "wait 8", "tap QuestionTheme Success");
+		Assert.Equal("es", God.app.partidaActual.pregunta.store);
+		Assert.EndsWith(" €", TextAt("God/uiController/question/p01"));
+		Do("key Escape");
 	}
 }

@@ -12,6 +12,7 @@ public class StoreTests : GameTest
 		int coins = God.cash.Get();
 		string sku = God.inapps.getProductByID(InAppsPrecio.in_apps_tier_3).name_id;
 		Do("tap Idiomas onAccept", "tap Home ShowStore");
+		Assert.Matches(@"^\$\d+\.\d\d$", TextAt("God/popupsController/store/tierPrices/2"));
 		Assert.Contains("[billing] purchase " + sku + " pending", AdsTests.Printed(() => Do("tap Store purchaseButton 2", "wait 3")));
 		Assert.Equal(coins, God.cash.Get());
 		Assert.Equal(Utils.formatNumber(coins), TextAt("God/popupsController/store/coinNumber"));

@@ -11,8 +11,8 @@ public class TextTests : GameTest
 	[Fact]
 	public void SpanishDeviceShowsSpanishTextsPricesWithTheEuroAfterAndTheLivesCountdown()
 	{
-		CultureInfo culture = CultureInfo.CurrentUICulture;
-		CultureInfo.CurrentUICulture = new CultureInfo("es-ES");
+		CultureInfo culture = CultureInfo.CurrentUICulture, numbers = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("es-ES");
 		try
 		{
 			Start();
@@ -20,8 +20,13 @@ public class TextTests : GameTest
 			Do("tap Idiomas onAccept", "tap Home ButtonNewGameSingle", "type Name.inputText Ana", "tap Name Success", "tap Wheel ButtonSpin", "wait 8", "tap QuestionTheme Success");
 			Assert.Matches(@"^\d+\.\d\d €$", TextAt("God/uiController/question/p01"));
 			Assert.Matches(@"^(09:5\d|10:00)$", TextAt("God/uiController/home/timeLifes"));
+
+			// Back Home and into the next question, whose prices come from the cache saved on this device.
+			Do("tap Question Reply " + (God.app.partidaActual.pregunta.res + 1), "wait 3", "tap Question Continue 0", "tap Wheel ButtonCancel");
+			Do("tap Home ButtonNewGameSingle", "tap Wheel ButtonSpin", "wait 8", "tap QuestionTheme Success");
+			Assert.Matches(@"^\d+\.\d\d €$", TextAt("God/uiController/question/p01"));
 		}
-		finally { CultureInfo.CurrentUICulture = culture; }
+		finally { CultureInfo.CurrentUICulture = culture; CultureInfo.CurrentCulture = numbers; }
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
-// Part of the Unity engine stand-in: device parts (prefs, application, device id, Android billing bridge) and WWW.
+// Part of the Unity engine stand-in: device parts (prefs, application, device id, Android billing bridge with a small
+// table of store prices) and WWW.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -87,15 +88,31 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>The activity's in-app billing: no store prices, every purchase stays pending (state 1) unless a test
-	/// sets a result with EngineHost.SetPurchaseResult. Other calls do nothing.</summary>
+	/// <summary>The activity's in-app billing: store prices from the table below (as the store's console lists them),
+	/// every purchase stays pending (state 1) unless a test sets a result with EngineHost.SetPurchaseResult. Other
+	/// calls do nothing.</summary>
 	class BillingActivity : AndroidJavaObject
 	{
+		static readonly Dictionary<string, string> StorePrices = new Dictionary<string, string> {
+			{ "com.melrotia.pricemadness.in_apps_tier_1", "$0.99" }, { "com.melrotia.pricemadness.in_apps_tier_2", "$2.99" },
+			{ "com.melrotia.pricemadness.in_apps_tier_3", "$9.99" }, { "com.melrotia.pricemadness.in_apps_tier_4", "$19.99" },
+			{ "com.melrotia.pricemadness.in_apps_tier_5", "$39.99" }, { "com.melrotia.pricemadness.in_apps_tier_6", "$79.99" },
+			{ "com.melrotia.pricemadness.in_apps_vidas", "$2.99" }, { "com.melrotia.pricemadness.in_apps_refill", "$0.99" } };
+
+		/// <summary>The price of each sku asked for (a JSON array) that the store lists, as a JSON object.</summary>
+		static string Prices(string skus)
+		{
+			Dictionary<string, string> prices = new Dictionary<string, string>();
+			foreach (string sku in JsonSerializer.Deserialize<string[]>(skus))
+				if (StorePrices.ContainsKey(sku)) prices[sku] = StorePrices[sku];
+			return JsonSerializer.Serialize(prices);
+		}
+
 		internal override object Answer(string method, object[] args)
 		{
 			switch (method)
 			{
-				case "setProductsIAB": return "";
+				case "setProductsIAB": return Prices((string)args[0]);
 				case "purchaseIAB":
 					Console.Out.WriteLine("[billing] purchase " + args[0] + " pending");
 					EngineHost.purchaseSku = (string)args[0];
