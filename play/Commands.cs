@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The player's commands, one a line: tap, click, type, key, wait, show, quit. After each one the
+/// The player's commands, one a line: tap, click, type, key, push, wait, show, quit. After each one the
 /// game runs until it is idle.
 /// </summary>
 public static class Commands
@@ -27,10 +27,16 @@ public static class Commands
 			case "type":
 				string[] target = rest.Split(' ', 2);
 				string[] names = target[0].Split('.');
-				InputField field = (InputField)Component(names[0]).GetType().GetField(names[1]).GetValue(Component(names[0]));
-				field.text = target.Length > 1 ? target[1] : "";
-				field.onEndEdit.Invoke(field.text);
+				object box = Component(names[0]).GetType().GetField(names[1]).GetValue(Component(names[0]));
+				string typed = target.Length > 1 ? target[1] : "";
+				if (box is InputField field)
+				{
+					field.text = typed;
+					field.onEndEdit.Invoke(typed);
+				}
+				else ((Text)box).text = typed;
 				break;
+			case "push": OneSignal.Deliver(rest); break;
 			case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest)); break;
 			case "wait": EngineHost.RunSeconds(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "show": Show(output); return true;

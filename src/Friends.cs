@@ -20,9 +20,9 @@ public class Friends : UIBase
     
     public Image marcoAvatar;
 
-    private Dictionary<int, UIBoxUser> uiboxes;
+    private Dictionary<int, UIBoxUser> uiboxes = new Dictionary<int, UIBoxUser>();
 
-    private Dictionary<int, Camigo> busquedas;
+    private Dictionary<int, Camigo> busquedas = new Dictionary<int, Camigo>();
 
     /// <summary>
     /// Time of the last keystroke in the search box. -1 means no search is pending.
@@ -32,11 +32,6 @@ public class Friends : UIBase
     public override void Start()
     {
         base.Start();
-
-   
-        this.uiboxes = new Dictionary<int, UIBoxUser>();
-
-        this.busquedas = new Dictionary<int, Camigo>();
     }
 
     public override void Update()

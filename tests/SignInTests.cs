@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +19,14 @@ public class SignInTests : GameTest
 		{
 			Start();
 			int id = God.Perfil.Id;
-			Do("tap Idiomas onAccept", "tap Home ButtonFacebook", "tap Home ButtonGoogle");
+			Do("tap Idiomas onAccept");
+			TextWriter stderr = Console.Error;
+			StringWriter errors = new StringWriter();
+			Console.SetError(errors);
+			try { Assert.Contains("Facebook login-ok", AdsTests.Printed(() => Do("tap Home ButtonFacebook"))); }
+			finally { Console.SetError(stderr); }
+			Assert.DoesNotContain("Exception", errors.ToString());
+			Do("tap Home ButtonGoogle");
 			Do(email);
 			Assert.Contains("screen: Home", Show());
 			Assert.True(God.ui.home.multiPanel.activeSelf);

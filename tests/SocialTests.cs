@@ -59,8 +59,7 @@ public abstract class SocialPartTest : GameTest, IDisposable
 	/// <summary>Types in the friends search box and lets its one-second pause pass.</summary>
 	protected void Search(string text)
 	{
-		EngineHost.Find<Friends>().cajaBusqueda.text = text;
-		Do("tap Friends cajaBusquedaChange", "wait 2");
+		Do("type Friends.cajaBusqueda " + text, "tap Friends cajaBusquedaChange", "wait 2");
 	}
 
 	protected static UIBoxUser Box(string name)
@@ -112,7 +111,7 @@ public class SocialTests : SocialPartTest
 		Start();
 		string nameB = God.Perfil.Name;
 		Facebook("Ana Face", "fbz" + Guid.NewGuid().ToString("N") + ":Zoe Outside");
-		Start();
+		string device = Start();
 		Do("tap Home ScreenFriends");
 		Friends friends = EngineHost.Find<Friends>();
 		Assert.True(friends.panelSocial.activeSelf);
@@ -134,6 +133,10 @@ public class SocialTests : SocialPartTest
 
 		Do("tap Leaderboard ScreenFriends");
 		Search("");
+		Assert.Equal(new List<string> { nameB, "Zoe Outside" }, EngineHost.FindAll<UIBoxUser>().ConvertAll(u => u.nombre.text));
+
+		Start(device);
+		Do("tap Home ScreenFriends");
 		Assert.Equal(new List<string> { nameB, "Zoe Outside" }, EngineHost.FindAll<UIBoxUser>().ConvertAll(u => u.nombre.text));
 	}
 

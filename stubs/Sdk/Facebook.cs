@@ -63,7 +63,19 @@ public sealed class FB
         FB.scope = IsLoggedIn ? saved[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
         AccessToken = IsLoggedIn ? saved[3] : string.Empty;
         Console.WriteLine("[FB] Init " + AppId + (IsLoggedIn ? " resuming " + UserId : string.Empty));
-        if (onInitComplete != null) onInitComplete();
+        if (onInitComplete != null) EngineHost.Create<InitAnswer>("FacebookInit").onInitComplete = onInitComplete;
+    }
+
+    /// <summary>The SDK's own object in the scene: init completes on a later frame, not inside FB.Init.</summary>
+    class InitAnswer : MonoBehaviour
+    {
+        internal InitDelegate onInitComplete;
+
+        void Update()
+        {
+            Destroy(gameObject);
+            onInitComplete();
+        }
     }
 
     public static void Login(string scope = "", FacebookDelegate callback = null)

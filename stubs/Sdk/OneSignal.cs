@@ -1,6 +1,7 @@
-// Stand-in for the OneSignal Unity SDK 1.x (global OneSignal): no push service. The player id and push token
-// are derived from the device folder (Application.persistentDataPath), so they stay the same for a device;
-// tags are kept in memory per player id. Everything it is asked to do prints.
+// Stand-in for the OneSignal Unity SDK 1.x (global OneSignal): no push service; the host (play/'s `push`) delivers
+// a notification through Deliver. The player id and push token are derived from the device folder
+// (Application.persistentDataPath), so they stay the same for a device; tags are kept in memory per player id.
+// Everything it is asked to do prints.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +22,13 @@ public class OneSignal
     {
         notificationDelegate = inNotificationDelegate;
         Console.WriteLine("[OneSignal] Init app " + appId + " project " + googleProjectNumber + " player " + PlayerId());
+    }
+
+    /// <summary>Host side of the push service: delivers a notification with this text to the running game.</summary>
+    public static void Deliver(string message)
+    {
+        Console.WriteLine("[OneSignal] push: " + message);
+        if (notificationDelegate != null) notificationDelegate(message, new Dictionary<string, object>(), true);
     }
 
     public static void GetIdsAvailable(IdsAvailable inIdsAvailableDelegate)
