@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The player's commands, one a line: tap, click, type, key, push, wait, show, quit. After each one the
-/// game runs until it is idle.
+/// The player's commands, one a line: tap, click, type, key, push, wait, show, quit. After each one
+/// the game runs until it is idle.
 /// </summary>
 public static class Commands
 {

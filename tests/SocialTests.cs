@@ -179,6 +179,5 @@ public class SocialTests : SocialPartTest
 		Do("tap Leaderboard initCountryData");
 		Assert.Equal("1", TextAt(Board + "textNumPag"));
 		Assert.True(int.Parse(TextAt(Board + "myPosition")) <= world - 10);
-
 	}
 }
