@@ -40,7 +40,7 @@ public class LivesTests : PlayTest
 
 		Do("tap Home ButtonNewGameSingle", "tap Wheel ButtonCancel", "tap Home ButtonNewGameSingle", "tap Vides InappButton");
 		Assert.Equal("0", TextAt(H + "numLifes"));
-		EngineHost.SetPurchaseResult("com.melrotia.pricemadness.in_apps_refill", InAppAndroid.STATE_COMPLETE_OK);
+		EngineHost.SetPurchaseResult(God.inapps.getProductByID(InAppsPrecio.in_apps_refill).name_id, InAppAndroid.STATE_COMPLETE_OK);
 		Do("wait 1");
 		Assert.Equal("5", TextAt(H + "numLifes"));
 		Assert.Equal("Full", TextAt(H + "timeLifes"));
@@ -48,7 +48,7 @@ public class LivesTests : PlayTest
 		Do("tap Home ButtonNewGameSingle", "tap Wheel ButtonCancel", "tap Home ButtonMoreVidas", "tap Vides VideoButton");
 		Assert.Equal("5", TextAt(H + "numLifes"));
 		Do("tap Home ButtonNewGameSingle", "tap Wheel ButtonCancel", "tap Home ButtonMoreVidas");
-		Assert.Contains("purchase com.melrotia.pricemadness.in_apps_refill pending", AdsTests.Printed(() => Do("tap Vides InappButton")));
+		Assert.Contains("purchase " + God.inapps.getProductByID(InAppsPrecio.in_apps_refill).name_id + " pending", AdsTests.Printed(() => Do("tap Vides InappButton")));
 		Do("wait 1");
 		Assert.Equal("4", TextAt(H + "numLifes"));
 	}
@@ -64,7 +64,7 @@ public class LivesTests : PlayTest
 		if (longLife)
 		{
 			Do("tap Store PopupStore", "tap Store purchaseButton 6");
-			EngineHost.SetPurchaseResult("com.melrotia.pricemadness.in_apps_vidas", InAppAndroid.STATE_COMPLETE_OK);
+			EngineHost.SetPurchaseResult(God.inapps.getProductByID(InAppsPrecio.in_apps_vidas).name_id, InAppAndroid.STATE_COMPLETE_OK);
 			Do("wait 1");
 		}
 		ResumeWith(device, lifes, secondsAgo);

@@ -94,17 +94,17 @@ namespace UnityEngine
 	class BillingActivity : AndroidJavaObject
 	{
 		static readonly Dictionary<string, string> StorePrices = new Dictionary<string, string> {
-			{ "com.melrotia.pricemadness.in_apps_tier_1", "$0.99" }, { "com.melrotia.pricemadness.in_apps_tier_2", "$2.99" },
-			{ "com.melrotia.pricemadness.in_apps_tier_3", "$9.99" }, { "com.melrotia.pricemadness.in_apps_tier_4", "$19.99" },
-			{ "com.melrotia.pricemadness.in_apps_tier_5", "$39.99" }, { "com.melrotia.pricemadness.in_apps_tier_6", "$79.99" },
-			{ "com.melrotia.pricemadness.in_apps_vidas", "$2.99" }, { "com.melrotia.pricemadness.in_apps_refill", "$0.99" } };
+			{ "in_apps_tier_1", "$0.99" }, { "in_apps_tier_2", "$2.99" },
+			{ "in_apps_tier_3", "$9.99" }, { "in_apps_tier_4", "$19.99" },
+			{ "in_apps_tier_5", "$39.99" }, { "in_apps_tier_6", "$79.99" },
+			{ "in_apps_vidas", "$2.99" }, { "in_apps_refill", "$0.99" } };
 
 		/// <summary>The price of each sku asked for (a JSON array) that the store lists, as a JSON object.</summary>
 		static string Prices(string skus)
 		{
 			Dictionary<string, string> prices = new Dictionary<string, string>();
 			foreach (string sku in JsonSerializer.Deserialize<string[]>(skus))
-				if (StorePrices.ContainsKey(sku)) prices[sku] = StorePrices[sku];
+				if (StorePrices.TryGetValue(sku.Substring(sku.LastIndexOf('.') + 1), out string price)) prices[sku] = price;
 			return JsonSerializer.Serialize(prices);
 		}
 
