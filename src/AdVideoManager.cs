@@ -178,13 +178,13 @@ public class AdVideoManager : MonoBehaviour {
         string youngVideoViewed = PlayerPrefsEncrypted.GetString("Start-userCanSeeVideo-" + idGameLocation, string.Empty);
         if (!string.IsNullOrEmpty(youngVideoViewed))
         {
-            System.DateTime youngVidDT = System.DateTime.Parse(youngVideoViewed);
+            System.DateTime youngVidDT = System.DateTime.Parse(youngVideoViewed, System.Globalization.CultureInfo.InvariantCulture);
             // Abs makes a clock that was set back count as elapsed time too.
             int mins = System.Math.Abs(((int)System.DateTime.Now.Subtract(youngVidDT).TotalMinutes));
             if (mins > MINUTES_UNTIL_NEW_VIDEOAVAILABLE)
             { // no video viewed in the last MINUTES_UNTIL_NEW_VIDEOAVAILABLE minutes.
                 PlayerPrefsEncrypted.SetInt("Num-userCanSeeVideo-" + idGameLocation, 1);
-                PlayerPrefsEncrypted.SetString("Start-userCanSeeVideo-" + idGameLocation, System.DateTime.Now.ToString());
+                PlayerPrefsEncrypted.SetString("Start-userCanSeeVideo-" + idGameLocation, System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
             else
             {
@@ -194,7 +194,7 @@ public class AdVideoManager : MonoBehaviour {
         else
         {
             PlayerPrefsEncrypted.SetInt("Num-userCanSeeVideo-" + idGameLocation, 1);
-            PlayerPrefsEncrypted.SetString("Start-userCanSeeVideo-" + idGameLocation, System.DateTime.Now.ToString());
+            PlayerPrefsEncrypted.SetString("Start-userCanSeeVideo-" + idGameLocation, System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 
@@ -216,7 +216,7 @@ public class AdVideoManager : MonoBehaviour {
         string youngVideoViewed = PlayerPrefsEncrypted.GetString("Start-userCanSeeVideo-" + idGameLocation, string.Empty);
         if (!string.IsNullOrEmpty(youngVideoViewed))
         {
-            System.DateTime youngVidDT = System.DateTime.Parse(youngVideoViewed);
+            System.DateTime youngVidDT = System.DateTime.Parse(youngVideoViewed, System.Globalization.CultureInfo.InvariantCulture);
             int mins = System.Math.Abs(((int)System.DateTime.Now.Subtract(youngVidDT).TotalMinutes));
             if (mins >= MINUTES_UNTIL_NEW_VIDEOAVAILABLE)
             { // no video viewed in the last 1 hour

@@ -85,6 +85,7 @@ public class CDatosApp
 			
 			JSONObject j = new JSONObject(text);
 			God.app.partidaActual.duelo = God.app.parseaDuelo(j, God.app.partidaActual.lugar);
+			if (God.app.partidaActual.duelo == null) return;
 			// parseaDuelo never sets numero_pregunta_duelo, so it is 0 here and the first duel
 			// question becomes current.
 			God.app.partidaActual.pregunta = God.app.partidaActual.duelo.preguntas[God.app.partidaActual.duelo.numero_pregunta_duelo];
@@ -509,6 +510,7 @@ public class CDatosApp
 				waitingData = false;
 				
 				JSONObject j = new JSONObject(text);
+				if (!success || !j.HasField("tu")) return;
 				
 				// parsea clears and reloads every match list, and may replace partidaActual.
 				parsea(j);

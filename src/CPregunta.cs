@@ -95,9 +95,9 @@ public class CPregunta
 	public string toJSON()
 	{
 		return 
-			"{\"genero\" : \""+genero+
-			"\",\"titulo\" : \""+titulo+
-			"\",\"urlImagen\" : \""+dameUrlImagen(id)+
+			"{\"genero\" : "+JsonParser.JsonEncode(genero)+
+			",\"titulo\" : "+JsonParser.JsonEncode(titulo)+
+			",\"urlImagen\" : \""+dameUrlImagen(id)+
 			"\",\"id\" : \""+id+
 			"\",\"id_genero\" : \""+id_genero+
 			"\",\"asin\" : \""+asin+

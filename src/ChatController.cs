@@ -88,7 +88,7 @@ public class ChatController : MonoBehaviour {
 										numNewMessages++;
 									}
 									
-									lastMessageId = (long)Mathf.Max(lastMessageId, cr.id);
+									lastMessageId = System.Math.Max(lastMessageId, cr.id);
 									
 									idsMensajeTemp.Add(cr.id);
 								}

@@ -142,9 +142,10 @@ public class Duel : UIBase
     digits[digits.Count-countDigit-1].GetComponent<Button>().interactable=false;
     
     // Resumes an interrupted duel. A saved index of 2 restarts at question 3. A saved 0 means
-    // nothing to resume, since Next stores 0 after the last question.
+    // nothing to resume, since Next stores 0 after the last question, and a saved 4 (the fifth
+    // answered) leaves no question to resume at.
     int answer = God.gameStates.LoadState<int>(God.app.partidaActual.duelo.id + "-duelo-progreso-pregunta");
-    if(God.app.partidaActual.duelo.numero_pregunta_duelo == 0 && answer > 0 && answer < 5) {
+    if(God.app.partidaActual.duelo.numero_pregunta_duelo == 0 && answer > 0 && answer < 4) {
       God.app.partidaActual.duelo.numero_pregunta_duelo = answer + 1;
       God.app.partidaActual.pregunta = God.app.partidaActual.duelo.preguntas[God.app.partidaActual.duelo.numero_pregunta_duelo];
     }
@@ -270,7 +271,7 @@ public class Duel : UIBase
   /// with '1' and deci1 with '5'.
   /// </summary>
   private void revealErrors(){
-    string repS= respostaNum.ToString();
+    string repS= respostaNum.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
     int ierror=0;
     for(int i= digits.Count - firstCountDigit - 1;i >= 0; i--){
       if(repS.Substring(ierror,1)=="."){
@@ -541,7 +542,7 @@ public class Duel : UIBase
     /// <summary>
     /// Shows one integer slot per digit of the integer part, and the two decimal slots are always
     /// shown. For 123.45, digitBase, digitDos and digitTres stay visible. Expects countDigit to be
-    /// 0, as OnEnable sets it, since the loop increments before testing.
+    /// 0, as OnEnable sets it, so the cursor starts on the most significant shown slot.
     /// </summary>
     void generateAnswerSpaces(int respostaNum)
     {
@@ -556,7 +557,7 @@ public class Duel : UIBase
             }
         }
 
-        do
+        while (!digits[digits.Count - countDigit - 1].activeSelf)
         {
             countDigit++;
             if (countDigit >= digits.Count)
@@ -564,7 +565,7 @@ public class Duel : UIBase
                 countDigit = 0;
             }
             digits[digits.Count - countDigit - 1].GetComponent<Button>().interactable = true;
-        } while (!digits[digits.Count - countDigit - 1].activeSelf);
+        }
         firstCountDigit = countDigit;
         digits[digits.Count - countDigit - 1].GetComponent<Button>().interactable = false;
     }

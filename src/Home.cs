@@ -191,7 +191,7 @@ public class Home : UIBase
         foreach (CPartida partida in God.app.partidas_tu_turno)
         {
 			// Matches with no known opponent are skipped, so partidaFila does not return null in
-			// the first two lists.
+			// any list.
 			if (partida.id_oponente == 0 || !(God.app.oponentes.ContainsKey (partida.id_oponente))) {
 				continue;
 			}
@@ -259,8 +259,10 @@ public class Home : UIBase
 		count = 0;
         foreach (CPartida partida in God.app.partidas_finalizadas)
         {
-            // Finished matches are not filtered, so partidaFila can store null here. The colour
-            // step below checks for that.
+			if (partida.id_oponente == 0 || !(God.app.oponentes.ContainsKey (partida.id_oponente))) {
+				continue;
+			}
+
             if (this.finalizados != null && this.finalizados.Count > count && this.finalizados[count] != null){
                 this.finalizados[count] = this.partidaFila(partida, this.finalizadosContainer, this.finalizados[count].gameObject);
             }

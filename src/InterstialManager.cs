@@ -293,24 +293,24 @@ public class InterstialManager : MonoBehaviour
         }
         else
         {
-            System.DateTime ldt = System.DateTime.Parse(datetimelss);
+            System.DateTime ldt = System.DateTime.Parse(datetimelss, System.Globalization.CultureInfo.InvariantCulture);
             // Minutes since the previous launch started, not since it ended; 0 on the first
             // launch.
             time_since_last_session = (int)(System.DateTime.Now - ldt).TotalMinutes;
         }
         
         // Must come after the read above, or the gap would be measured against this session.
-        PlayerPrefs.SetString("last_session_start", System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
+        PlayerPrefs.SetString("last_session_start", System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
         string installtime = PlayerPrefs.GetString("first_install_time", string.Empty);
         if (installtime == string.Empty)
         {
             install_start_time = System.DateTime.Now;
-            PlayerPrefs.SetString("first_install_time",install_start_time.ToString("yyyy/MM/dd HH:mm:ss"));
+            PlayerPrefs.SetString("first_install_time",install_start_time.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         }
         else
         {
-            install_start_time = System.DateTime.Parse(installtime);
+            install_start_time = System.DateTime.Parse(installtime, System.Globalization.CultureInfo.InvariantCulture);
         }
 
     }
@@ -324,7 +324,7 @@ public class InterstialManager : MonoBehaviour
         string datetimelss = PlayerPrefs.GetString("last_interstitial_time", string.Empty);
         if (!string.IsNullOrEmpty(datetimelss))
         {
-            System.DateTime ldt = System.DateTime.Parse(datetimelss);
+            System.DateTime ldt = System.DateTime.Parse(datetimelss, System.Globalization.CultureInfo.InvariantCulture);
             int seconds = (int)(System.DateTime.Now - ldt).TotalSeconds;
             if (seconds >= FLOOD_PROTECTION)
             {
@@ -369,7 +369,7 @@ public class InterstialManager : MonoBehaviour
             {
                 // Recorded before show() runs, so flood protection starts whether or not the
                 // network displays anything.
-                PlayerPrefs.SetString("last_interstitial_time",System.DateTime.Now.ToString());
+                PlayerPrefs.SetString("last_interstitial_time",System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 ic.show();
                 return true;
             }

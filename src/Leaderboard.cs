@@ -39,8 +39,8 @@ public class Leaderboard : UIBase {
 	/// </summary>
 	private int pagActual;
 	/// <summary>
-	/// Starts empty, so the first FillRanking always counts as a change of tab and starts on page
-	/// 0.
+	/// Empty whenever the screen opens, so its first FillRanking always counts as a change of tab
+	/// and starts on page 0.
 	/// </summary>
 	private string rankActual = "";
 
@@ -78,6 +78,7 @@ public class Leaderboard : UIBase {
 		this.gameObject.SetActive (true);
 		GetComponent<Animator> ().Play ("In");
 
+		this.rankActual = "";
 		initFriendsData ();
 
 	}
@@ -213,6 +214,7 @@ public class Leaderboard : UIBase {
 		ServerData.getRanking (n, rank, pagActual, delegate(string data, bool success) {
 			RankingData rData = Utils.GetFromJson<RankingData>(data);
 			if(rData == null){
+				this.LoadingOut();
 				return;
 			}
 			// Alternates row backgrounds: white for the first row, light grey for the second, and

@@ -22,7 +22,7 @@ public class LifesController : MonoBehaviour {
 			addLife (false);
 		} else {
 			try{
-				lastTime = DateTime.Parse(lastTimeLife);
+				lastTime = DateTime.Parse(lastTimeLife, System.Globalization.CultureInfo.InvariantCulture);
 			}catch (Exception e){
 				Debug.Log(e.Message);
 				addLife (true);
@@ -41,7 +41,7 @@ public class LifesController : MonoBehaviour {
 			}
 			if (changed){
 				PlayerPrefsEncrypted.SetInt(LIFES_KEY, lifes);
-				PlayerPrefsEncrypted.SetString(LAST_TIME_KEY, lastTime.ToString());
+				PlayerPrefsEncrypted.SetString(LAST_TIME_KEY, lastTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				ServerData.setKeyValue(LIFES_KEY, lifes);
 				ServerData.setKeyValue(LAST_TIME_KEY, lastTime);
 				God.ui.home.UpdateData();
@@ -75,7 +75,7 @@ public class LifesController : MonoBehaviour {
 		if(timeElapsed > God.config.time_per_life){
 			lastTime = DateTime.Now;
 			ServerData.setKeyValue (LAST_TIME_KEY, lastTime);
-			PlayerPrefsEncrypted.SetString(LAST_TIME_KEY, lastTime.ToString());
+			PlayerPrefsEncrypted.SetString(LAST_TIME_KEY, lastTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 		God.ui.home.UpdateData();
 	}

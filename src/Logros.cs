@@ -489,8 +489,8 @@ public class Logros : MonoBehaviour
 
     bool settedLevel = false;
     /// <summary>
-    /// Only the first call per instance counts. It adds lvl to the stored count rather than setting
-    /// it, and level 0 is counted as 1.
+    /// Only the first call per instance counts. It brings the stored count up to lvl, and level 0 is
+    /// counted as 1.
     /// </summary>
     public void setLevel(int lvl)
     {
@@ -498,7 +498,7 @@ public class Logros : MonoBehaviour
         {
             if (lvl == 0) 
                 lvl = 1;
-            AddCountLogro(Level, lvl);
+            AddCountLogro(Level, lvl - logros[Level].Count);
             settedLevel = true;
         }
     }

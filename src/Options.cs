@@ -46,6 +46,7 @@ public class Options : UIBase {
             SoundOff();
         }
 
+		promo_code.onEndEdit.RemoveAllListeners();
 		promo_code.onEndEdit.AddListener(delegate(string Text) {
 			this.mobileIntegration.setImmersiveMode();
 		});

@@ -123,6 +123,7 @@ public class PrevioDuelo : PopupBase {
 	public void configurarDuelo(){
         Reset();
         isDuelo = true;
+        quesitoSeleccionado1 = quesitoSeleccionado2 = 0;
 
         List<int> misQuesitos;
         List<int> susQuesitos;

@@ -83,8 +83,6 @@ public class QuestionTheme : PopupBase {
         } else {
             God.ui.OpenUI (God.ui.question);
         }
-
-        God.popups.questionTheme.PopupQuestionTheme();
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ public class SingleChat : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Insert) || Input.GetKeyDown(KeyCode.KeypadEnter))
+        if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
         {
             ButtonSendNewMessage();
         }
@@ -52,6 +52,7 @@ public class SingleChat : MonoBehaviour
     public void Init(Chat ch)
     {
         chat = ch;
+        LastMessageId = -1;
         if (placedRows == null)
         {
             placedRows = new List<GameObject>();

@@ -91,9 +91,10 @@ public class Splashscreen : UIBase
             else
             {
                 UnityEngine.Debug.LogError("login not correctly done");
-                // A failed resume falls back to creating a new session. ScreenHome then runs here
-                // and again when that request returns.
+                // A failed resume falls back to creating a new session. ScreenHome runs when that
+                // request returns.
                 this.createFirstSession();
+                return;
             }
             this.ScreenHome(true);
         },3);

@@ -51,7 +51,7 @@ public class UIController : MonoBehaviour {
             bool delete = false;
             foreach (RollerCounter a in rollerCounterBucket) {
                 if(a.start + a.counter < a.end) {
-                    int rest = (int) (a.end - a.start + a.counter);
+                    int rest = (int) (a.end - (a.start + a.counter));
                     int speedValue = 1;
                     // The step grows tenfold per tier of rest. With rest 5000 the step is 1000; at
                     // 60 fps with multiplier 1 that adds about 1000 * 0.0167 * 10 ≈ 167 per frame.
@@ -105,12 +105,13 @@ public class UIController : MonoBehaviour {
 		// straight to the entry steps.
 		if(null != previousUI && previousUI != newUI) {
 			if(isLoading) { previousUI.LoadingIn(); }
-			// The callback reads the previousUI field when the exit transition ends, not the value
-			// it held when OpenUI was called.
+			// The callback hides the screen this call closes, even if another screen opens before
+			// the exit transition ends.
+			UIBase outUI = previousUI;
 			previousUI.ScreenOut(delegate {
-				if(previousUI != null) { previousUI.gameObject.SetActive(false); }
+				if(outUI != null) { outUI.gameObject.SetActive(false); }
 				DelayedOpenUI();
-				if(isLoading) { previousUI.LoadingOut();}
+				if(isLoading) { outUI.LoadingOut();}
 			});
             // Tracked as soon as the exit transition starts, before the new screen is visible.
             Tracker.trackGUI(newUI.GetType().ToString());

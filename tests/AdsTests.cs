@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -77,6 +78,18 @@ public class AdsTests : GameTest, IDisposable
 		Assert.True(AdVideoManager.isAwardedVideoAvailable("Life-popup"));
 		AdVideoManager.ShowAwardedVideo("Life-popup");
 		Assert.False(AdVideoManager.isAwardedVideoAvailable("Life-popup"));
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			AdVideoManager.ShowAwardedVideo("Continue-Game");
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			AdVideoManager.ShowAwardedVideo("Continue-Game");
+			AdVideoManager.ShowAwardedVideo("Continue-Game");
+			Assert.False(AdVideoManager.isAwardedVideoAvailable("Continue-Game"));
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

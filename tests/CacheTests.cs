@@ -34,6 +34,15 @@ public class CacheTests : GameTest
 		Assert.Equal(ids, CachedIds());
 		Assert.False(File.Exists(old));
 		Assert.True(File.Exists(recent));
+
+		CPregunta quoted = null;
+		God.app.cachePreguntas.getPreguntaPorGenero(1, false, p => quoted = p);
+		quoted.titulo = "Poster \"Retro\" C:\\art";
+		PlayerPrefsEncrypted.SetString("preguntas", God.app.cachePreguntas.getJsonPreguntas());
+		Start(device);
+		Assert.Equal(ids, CachedIds());
+		God.app.cachePreguntas.getPreguntaPorGenero(1, false, p => quoted = p);
+		Assert.Equal("Poster \"Retro\" C:\\art", quoted.titulo);
 	}
 
 	[Fact]

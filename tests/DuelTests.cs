@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,6 +44,14 @@ public abstract class TwoPlayerTest : GameTest
 	/// <summary>A challenges friend B, each wins a token, and B, on the crown, duels A: B is on the duel screen.</summary>
 	protected void OpenDuel()
 	{
+		ToDuelTurn();
+		Do("tap Wheel EndRotation 0", "tap PrevioDuelo configurarDuelo", "tap PrevioDuelo botonCategoria1 4", "tap PrevioDuelo botonCategoria2 2");
+		Assert.Contains("screen: Duel", Show());
+	}
+
+	/// <summary>A challenges friend B, each wins a token, and B wins a second one: B is on the wheel, able to duel.</summary>
+	protected void ToDuelTurn()
+	{
 		string b = "b" + Guid.NewGuid().ToString("N"), a = "a" + Guid.NewGuid().ToString("N");
 		devB = SignIn(b);
 		devA = SignIn(a, b + ":" + b);
@@ -53,8 +62,6 @@ public abstract class TwoPlayerTest : GameTest
 		Start(devB);
 		Do("tap Home entraPartida " + match);
 		Token(4, true);
-		Do("tap Wheel EndRotation 0", "tap PrevioDuelo configurarDuelo", "tap PrevioDuelo botonCategoria1 4", "tap PrevioDuelo botonCategoria2 2");
-		Assert.Contains("screen: Duel", Show());
 	}
 
 	/// <summary>Types the price times share, in hundredths, into every slot shown.</summary>
@@ -113,5 +120,53 @@ public class DuelTests : TwoPlayerTest
 			Assert.Equal(c.color, EngineHost.FindPath(Percent).GetComponent<Text>().color);
 			Do("tap Duel Continue");
 		}
+	}
+
+	/// <summary>Sets the price of duel question n to price, as the server would have sent it.</summary>
+	static void Price(int n, float price)
+	{
+		CPregunta p = God.app.partidaActual.duelo.preguntas[n];
+		p.p1 = p.p2 = p.p3 = p.p4 = price;
+	}
+
+	[Fact]
+	public void DuelStartsOnFreshPicks_HelpersFitEveryPrice_AndLeavingAfterTheFifthRestarts()
+	{
+		ToDuelTurn();
+		TextWriter stderr = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
+		try
+		{
+			Do("tap Wheel EndRotation 0", "tap PrevioDuelo configurarDuelo", "tap PrevioDuelo botonCategoria1 4");
+			string server = Connection.precioUrl;
+			Connection.precioUrl = "http://127.0.0.1:9/";
+			try { Do("tap PrevioDuelo botonCategoria2 2"); }
+			finally { Connection.precioUrl = server; }
+			Assert.Contains("popup: PrevioDuelo", Show());
+			Do("tap PrevioDuelo configurarDuelo", "tap PrevioDuelo botonCategoria2 2");
+			Assert.Contains("popup: PrevioDuelo", Show());
+			Do("tap PrevioDuelo botonCategoria1 4", "tap PrevioDuelo botonCategoria2 2");
+			Assert.Contains("screen: Duel", Show());
+
+			Do("tap Duel Reply");
+			Price(1, 129f);
+			Do("tap Duel Continue", "tap Duel usePowerUp 4");
+			Assert.True(EngineHost.FindPath("God/uiController/duelo/deci2/ErrorPowerUp").activeSelf);
+			Do("tap Duel Reply");
+			Price(2, 12345.5f);
+			Do("tap Duel Continue");
+			TypeShare(1);
+			Do("tap Duel Reply");
+			Assert.Equal("100%", TextAt(Percent));
+
+			Do("tap Duel Continue", "tap Duel Reply", "tap Duel Continue", "tap Duel Reply");
+			Start(devB);
+			Do("tap Home entraPartida " + match, "tap QuestionTheme Success");
+			Assert.Contains("screen: Duel", Show());
+			Assert.Same(God.app.partidaActual.duelo.preguntas[0], Pregunta);
+		}
+		finally { Console.SetError(stderr); }
+		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 }

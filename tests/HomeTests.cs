@@ -29,5 +29,11 @@ public class HomeTests : PlayTest
 		Do("click " + H + "misPartidasContainer/boxPartida(Clone)");
 		Assert.Equal("Bea", TextAt(W + "nombreOtro"));
 		Assert.True(God.ui.wheel.buttonSpin.interactable);
+
+		God.ui.OpenUI(God.ui.options);
+		God.ui.OpenUI(God.ui.leaderboard);
+		EngineHost.RunUntilIdle();
+		Assert.False(God.ui.wheel.gameObject.activeSelf);
+		Assert.Contains("screen: Leaderboard", Show());
 	}
 }

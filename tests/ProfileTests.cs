@@ -47,7 +47,7 @@ public class ProfileTests : SocialPartTest
 	[Fact]
 	public void Job15_ExperienceAchievementsAndLevelUp()
 	{
-		Start();
+		string device = Start();
 		Do("tap Home ButtonNewGameSingle", "tap Name Success");
 		for (int i = 1; i <= 20; i++)
 		{
@@ -62,6 +62,11 @@ public class ProfileTests : SocialPartTest
 		Assert.Contains("profile/textXP = 0%", Show());
 		Do("tap Profile ScreenLeaderboard");
 		Assert.Equal("2", TextAt("God/uiController/leaderboard/contentFriends/prefabLeader(Clone)/Level/Text"));
+
+		Facebook("Level Two");
+		Start(device);
+		Do("tap Home ButtonFacebook");
+		Assert.Equal(God.Perfil.Level, God.logros.logros[Logros.Level].Count);
 	}
 
 	[Fact]

@@ -12,7 +12,10 @@ public class SinglePlayerTests : PlayTest
 		Start();
 		Do("tap Home ButtonNewGameSingle", "type Name.inputText Ana", "tap Name Success");
 		Assert.Equal("Ana", TextAt(W + "nameSingleYo"));
-		ToQuestion();
+		Do("tap Wheel EndRotation 1");
+		Assert.DoesNotContain("open QuestionTheme", AdsTests.Printed(() => Do("tap QuestionTheme Success")));
+		Assert.Contains("popup: none", Show());
+		CloseTutorials();
 		Do("wait 2.5");
 		Assert.Equal("27'", TextAt(Q + "textTime"));
 		Answer(true);

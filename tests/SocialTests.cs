@@ -179,5 +179,11 @@ public class SocialTests : SocialPartTest
 		Do("tap Leaderboard initCountryData");
 		Assert.Equal("1", TextAt(Board + "textNumPag"));
 		Assert.True(int.Parse(TextAt(Board + "myPosition")) <= world - 10);
+
+		string server = Connection.precioUrl;
+		Connection.precioUrl = "http://127.0.0.1:9/";
+		try { Do("tap Leaderboard initGlobalData"); }
+		finally { Connection.precioUrl = server; }
+		Assert.False(God.ui.loading.gameObject.activeSelf);
 	}
 }

@@ -18,7 +18,7 @@ public class StoreTests : GameTest
 		Assert.Equal(Utils.formatNumber(coins), TextAt("God/popupsController/store/coinNumber"));
 
 		EngineHost.SetPurchaseResult(sku, InAppAndroid.STATE_COMPLETE_OK);
-		Do("wait 3");
+		Do("wait 20");
 		string total = Utils.formatNumber(coins + God.config.in_apps_tier_3);
 		Assert.Equal(total, TextAt("God/popupsController/store/coinNumber"));
 		Assert.Equal(total, TextAt("God/uiController/home/numCash"));

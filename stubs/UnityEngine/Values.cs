@@ -82,7 +82,7 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.Error.WriteLine(message ?? "Null"); }
 	}
 
-	public enum KeyCode { Escape = 27, KeypadEnter = 271, Insert = 277 }
+	public enum KeyCode { Return = 13, Escape = 27, KeypadEnter = 271 }
 
 	/// <summary>Answers what the host fed with EngineHost.PressKey / MouseUp, for one frame.</summary>
 	public static class Input
