@@ -13,7 +13,7 @@ public class OptionsTests : SocialPartTest
 	public OptionsTests(ServerFixture f) : base(f) { }
 
 	[Fact]
-	public void Job16_OptionsSoundNotificationsPromoCodeStoreIconAndSignIn()
+	public void OptionsSoundNotificationsPromoCodeStoreIconAndSignIn()
 	{
 		string fbId = Facebook("Options Player");
 		string device = Start();

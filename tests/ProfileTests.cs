@@ -19,7 +19,7 @@ public class ProfileTests : SocialPartTest
 	}
 
 	[Fact]
-	public void Job14_ProfileStatsAchievementClaimAndRename()
+	public void ProfileStatsAchievementClaimAndRename()
 	{
 		Facebook("Face Player");
 		Start();
@@ -45,7 +45,7 @@ public class ProfileTests : SocialPartTest
 	}
 
 	[Fact]
-	public void Job15_ExperienceAchievementsAndLevelUp()
+	public void ExperienceAchievementsAndLevelUp()
 	{
 		string device = Start();
 		Do("tap Home ButtonNewGameSingle", "tap Name Success");

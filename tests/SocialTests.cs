@@ -75,7 +75,7 @@ public class SocialTests : SocialPartTest
 	const string Board = "God/uiController/leaderboard/";
 
 	[Fact]
-	public void Job11_ChatListOpenSendReadAndAlerts()
+	public void ChatListOpenSendReadAndAlerts()
 	{
 		string devB = Start();
 		string nameB = God.Perfil.Name;
@@ -106,7 +106,7 @@ public class SocialTests : SocialPartTest
 	}
 
 	[Fact]
-	public void Job12_FriendsSearchAddAndFacebookFriends()
+	public void FriendsSearchAddAndFacebookFriends()
 	{
 		Start();
 		string nameB = God.Perfil.Name;
@@ -141,7 +141,7 @@ public class SocialTests : SocialPartTest
 	}
 
 	[Fact]
-	public void Job13_FriendsCountryWorldPagesAndSinglePlayerRanking()
+	public void FriendsCountryWorldPagesAndSinglePlayerRanking()
 	{
 		// Ten players in Spain: the world ranking gets a second page and outnumbers the player's country.
 		using (HttpClient http = new HttpClient())
