@@ -19,9 +19,6 @@ public class AdVideoManager : MonoBehaviour {
 
     private static List<AdVideoPlatform> plataformas;
 
-    private static Dictionary<string, int> cm = null;
-    
-
 
     // Use this for initialization
     void Start()

@@ -48,9 +48,6 @@ public class CDatosApp
 	public CachePreguntas cachePreguntas;
 
 	public Dictionary<int, Ccategoria> categorias;
-	
-	static Connection.GeneralCallback cj;
-
 
 	/// <summary>
 	/// Shared by pedirDuelo and crearPartida. While a request is pending, a second call to either
@@ -113,14 +110,12 @@ public class CDatosApp
 	{
 		if (id == -1)
 		{
-			Coponente o = new Coponente(-1, "", "PC", 1, "", "");
-			return o;
+			return new Coponente(-1, "", "PC", 1, "", "");
 		}
 		
 		if (!oponentes.ContainsKey(id))
 		{
-			Coponente o = new Coponente(0, "", "Oponente Aleatorio", 1, "", "");
-			return o;
+			return new Coponente(0, "", "Oponente Aleatorio", 1, "", "");
 		}
 		return oponentes[id];
 	}
@@ -489,9 +484,7 @@ public class CDatosApp
 			{
 				// Built locally with opponent -1, which buscaOponente treats as the computer. A
 				// life is spent at once.
-				CPartida a = new CPartida(0, God.Perfil.Id, -1, 1, new JSONObject(), new JSONObject(), 0, 1, 1430207269, 1430207299, God.getStore(God.Perfil.Store).id, true);
-				
-				God.app.partidaActual = a;
+				God.app.partidaActual = new CPartida(0, God.Perfil.Id, -1, 1, new JSONObject(), new JSONObject(), 0, 1, 1430207269, 1430207299, God.getStore(God.Perfil.Store).id, true);
 				
 				
 				God.lifes.spendLife();
@@ -591,13 +584,11 @@ public class CDatosApp
 			
 			CPartida p = new CPartida(Fid, Fid_usuario1, Fid_usuario2, jj.getI("ronda"), jj.GetField("q_usuario_1"), jj.GetField("q_usuario_2"), Festado, Fturno, Fcreacion, Factualizacion, Fstore);
 
-			CDuelo parsedDuelo = God.app.parseaDuelo(jj.GetField("duelo"), p.lugar);
-			p.duelo = parsedDuelo;
+			p.duelo = God.app.parseaDuelo(jj.GetField("duelo"), p.lugar);
 			
 			p.duelo_pendiente = God.app.parseaDuelo(jj.GetField("duelo_pendiente"), p.lugar);
 
-			int numWins = PlayerPrefs.GetInt("winAcum_"+p.id, 0);
-			p.winAcum = numWins;
+			p.winAcum = PlayerPrefs.GetInt("winAcum_"+p.id, 0);
 			
 			if (Festado == 2)
 			{

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 
 public class LifesController : MonoBehaviour {
-	private static Vides.VidesCallback cs;
-	private static AdVideoManager.OnVideoViewed ct;
 
 	private static String LIFES_KEY = "lifes";
 	private static String LAST_TIME_KEY = "last_time_life";

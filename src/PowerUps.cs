@@ -27,8 +27,6 @@ public class PowerUps {
 
     }
 
-    static Confirmation.ConfirmationCallback cz = null;
-
     public void initFromUser()
     {
         loadPowersFromServer();
