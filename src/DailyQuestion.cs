@@ -107,7 +107,7 @@ public class DailyQuestion : UIBase {
 	}
 
 	public override void ScreenIn(){		
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		GetComponent<Animator>().Play("In");		
 		// The timer stays stopped until the question set arrives and Init starts it.
 		started = false;

@@ -222,7 +222,7 @@ public class DailyRewards : UIBase {
         rewards[3].text = "x" + God.config.daily_rewards_tier_4;
         rewards[4].text = "x" + God.config.daily_rewards_tier_5;
 
-        base.gameObject.SetActive(true);
+        gameObject.SetActive(true);
 		GetComponent<Animator>().Play("In");
 	}
 

@@ -144,9 +144,9 @@ public class Duel : UIBase
     // Resumes an interrupted duel. A saved index of 2 restarts at question 3. A saved 0 means
     // nothing to resume, since Next stores 0 after the last question, and a saved 4 (the fifth
     // answered) leaves no question to resume at.
-    int answer = God.gameStates.LoadState<int>(God.app.partidaActual.duelo.id + "-duelo-progreso-pregunta");
-    if(God.app.partidaActual.duelo.numero_pregunta_duelo == 0 && answer > 0 && answer < 4) {
-      God.app.partidaActual.duelo.numero_pregunta_duelo = answer + 1;
+    int savedQuestionIndex = God.gameStates.LoadState<int>(God.app.partidaActual.duelo.id + "-duelo-progreso-pregunta");
+    if(God.app.partidaActual.duelo.numero_pregunta_duelo == 0 && savedQuestionIndex > 0 && savedQuestionIndex < 4) {
+      God.app.partidaActual.duelo.numero_pregunta_duelo = savedQuestionIndex + 1;
       God.app.partidaActual.pregunta = God.app.partidaActual.duelo.preguntas[God.app.partidaActual.duelo.numero_pregunta_duelo];
     }
     Init(God.app.partidaActual.pregunta);
@@ -575,7 +575,7 @@ public class Duel : UIBase
     God.sound.playSound("close");
 		Debug.Log ("RESULTADO FINAL:");
 		Debug.Log (isSuccess);
-    God.logros.AddCountLogro("16", 1);
+    God.logros.AddCountLogro(Logros.Rate, 1);
 		Next();
 		Tracker.trackGame("Duel","aburrida", 1);
     
@@ -585,7 +585,7 @@ public class Duel : UIBase
 	{
 		Debug.Log ("RESULTADO FINAL:");
 		Debug.Log (isSuccess);
-    God.logros.AddCountLogro("16", 1);
+    God.logros.AddCountLogro(Logros.Rate, 1);
 		Next();		
     Tracker.trackGame("Duel","divertida", 1);
 	}

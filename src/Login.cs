@@ -81,7 +81,7 @@ public class Login : UIBase {
 					// field is 0.
 					if(success && json.getI("error") == 0) { // all is okey
 						God.SetPerfil(text);
-						God.logros.AddCountLogro("1", 1);
+						God.logros.AddCountLogro(Logros.RegisterFB, 1);
 						God.logros.setLevel(God.Perfil.Level);
 						God.ui.home.Start();
 						God.ui.home.carga();

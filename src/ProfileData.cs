@@ -160,12 +160,12 @@ public class ProfileData
 
         if (this.xp + xd_to_add < xpToLevelUp()) {
             this.xp += xd_to_add;
-            God.logros.AddCountLogro("13", xd_to_add);
+            God.logros.AddCountLogro(Logros.RankingPoints, xd_to_add);
         }
         else {
             this.xp = 0;
             this.level++;
-            God.logros.AddCountLogro("15", 1);
+            God.logros.AddCountLogro(Logros.Level, 1);
             God.popups.OpenPopup(God.popups.levelUp);
             
             Dictionary<string, string> postData = new Dictionary<string, string>();

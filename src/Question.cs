@@ -304,11 +304,11 @@ public class Question : UIBase
 
 	// METODOS ...
 	void DelayScreenFalse() {
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 	}
 
 	public override void ScreenIn()	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		statQuestion.SetActive(true);
 		GetComponent<Animator>().Play("In");
 	}
@@ -345,14 +345,14 @@ public class Question : UIBase
 	}
 
 	/// <summary>
-	/// success is the 1-based button number and res is a 0-based index. Tapping button 3 sends 3,
+	/// buttonNumber is 1-based and res is a 0-based index. Tapping button 3 sends 3,
 	/// which matches res 2.
 	/// </summary>
-	public void Reply(int success ) {
+	public void Reply(int buttonNumber ) {
 		// Save current state for the persistent load
 		God.gameStates.SaveState(God.app.partidaActual.id+"-pregunta_activa", -1);
 
-		if(God.app.partidaActual.pregunta.res == success-1 ) {
+		if(God.app.partidaActual.pregunta.res == buttonNumber-1 ) {
 			God.sound.playSound("respuesta_si");
 			God.stats.responderPregunta((StatsController.CategoryType) God.app.partidaActual.pregunta.id_genero, true);
 			Success();
@@ -361,24 +361,24 @@ public class Question : UIBase
 
 			switch((StatsController.CategoryType)God.app.partidaActual.pregunta.id_genero) {
 			case StatsController.CategoryType.DEPORTES:			//DEPORTES
-				God.logros.AddCountLogro("8", 1);
+				God.logros.AddCountLogro(Logros.Sport, 1);
 				break;
 			case StatsController.CategoryType.DUELO:			//DUELO
 				break;
 			case StatsController.CategoryType.ENTRETENIMIENTO:	//ENTRETENIMIENTO
-				God.logros.AddCountLogro("6", 1);
+				God.logros.AddCountLogro(Logros.Entertaintment, 1);
 				break;
 			case StatsController.CategoryType.HOGAR:			//HOGAR
-				God.logros.AddCountLogro("11", 1);
+				God.logros.AddCountLogro(Logros.Home, 1);
 				break;
 			case StatsController.CategoryType.MODA:				//MODA
-				God.logros.AddCountLogro("9", 1);
+				God.logros.AddCountLogro(Logros.Trend, 1);
 				break;
 			case StatsController.CategoryType.TECNOLOGIA:		//TECNOLOGIA
-				God.logros.AddCountLogro("7", 1);
+				God.logros.AddCountLogro(Logros.Tech, 1);
 				break;
 			case StatsController.CategoryType.JUGUETES:			//JUGUETES
-				God.logros.AddCountLogro("10", 1);
+				God.logros.AddCountLogro(Logros.Vehicle, 1);
 				break;
 			default:
 				break;
@@ -391,7 +391,7 @@ public class Question : UIBase
 			// counts.
 			if (savemePowerActive)
 			{
-				((GameObject)botones[success-1]).GetComponent<Image>().color = Color.red;
+				((GameObject)botones[buttonNumber-1]).GetComponent<Image>().color = Color.red;
 				savemePowerActive = false;
 				return;
 			}
@@ -403,7 +403,7 @@ public class Question : UIBase
 		}
 		// Stops the countdown in Update and blanks the timer display.
 		isReply = true;
-		((GameObject)botones[success-1]).GetComponent<Image>().color = Color.red;
+		((GameObject)botones[buttonNumber-1]).GetComponent<Image>().color = Color.red;
 		((GameObject)botones[God.app.partidaActual.pregunta.res]).GetComponent<Image>().color = Color.green;
 	}
 
@@ -462,7 +462,7 @@ public class Question : UIBase
 	/// </summary>
 	void Success() {
 		isSuccess = true;
-		God.logros.AddCountLogro("5", 1);
+		God.logros.AddCountLogro(Logros.RightResp, 1);
 
 		button01.GetComponent<Button>().interactable = false;
 		button02.GetComponent<Button>().interactable = false;
@@ -564,14 +564,14 @@ public class Question : UIBase
 	public void AburridaClick() {
 
 		God.sound.playSound("close");
-		God.logros.AddCountLogro("16", 1);
+		God.logros.AddCountLogro(Logros.Rate, 1);
 		Continue(1);
 		Tracker.trackGame("Question", "aburrida");
 	}
 
 	public void DivertidaClick() {
 
-		God.logros.AddCountLogro("16", 1);
+		God.logros.AddCountLogro(Logros.Rate, 1);
 		Continue(2);
 		Tracker.trackGame("Question", "divertida");
 	}
@@ -607,15 +607,15 @@ public class Question : UIBase
 		StoresJuego store = God.getStore(P.store);
 
 		if(store.coinAfter==true) {
-			p01.text = string.Empty+Utils.formatNumber(P.p1)+" "+store.coin;
-			p02.text = string.Empty+Utils.formatNumber(P.p2)+" "+store.coin;
-			p03.text = string.Empty+Utils.formatNumber(P.p3)+" "+store.coin;
-			p04.text = string.Empty+Utils.formatNumber(P.p4)+" "+store.coin;
+			p01.text = Utils.formatNumber(P.p1)+" "+store.coin;
+			p02.text = Utils.formatNumber(P.p2)+" "+store.coin;
+			p03.text = Utils.formatNumber(P.p3)+" "+store.coin;
+			p04.text = Utils.formatNumber(P.p4)+" "+store.coin;
 		} else {
-			p01.text = string.Empty+store.coin+" "+Utils.formatNumber(P.p1);
-			p02.text = string.Empty+store.coin+" "+Utils.formatNumber(P.p2);
-			p03.text = string.Empty+store.coin+" "+Utils.formatNumber(P.p3);
-			p04.text = string.Empty+store.coin+" "+Utils.formatNumber(P.p4);
+			p01.text = store.coin+" "+Utils.formatNumber(P.p1);
+			p02.text = store.coin+" "+Utils.formatNumber(P.p2);
+			p03.text = store.coin+" "+Utils.formatNumber(P.p3);
+			p04.text = store.coin+" "+Utils.formatNumber(P.p4);
 		}
 
 		tituloComplete.text = P.titulo;
