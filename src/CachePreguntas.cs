@@ -284,9 +284,9 @@ public class CachePreguntas  {
 			byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/" + id + ".png");
 			// LoadImage replaces the 2x2 size with the picture's own size. The sprite pivots at
 			// the bottom-left at 128 pixels per unit.
-			Texture2D TextNim2 = new Texture2D(2, 2);
-			TextNim2.LoadImage(bytes);
-			imagenComplete.sprite = Sprite.Create(TextNim2, new Rect(0, 0, TextNim2.width , TextNim2.height), new Vector2(0, 0),128);
+			Texture2D texture = new Texture2D(2, 2);
+			texture.LoadImage(bytes);
+			imagenComplete.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width , texture.height), new Vector2(0, 0),128);
 		}
 		else
 		{

@@ -143,9 +143,9 @@ public class CloudScore : MonoBehaviour
 			}
 			else
 			{
-				FBprofile me = FBprofile.FBfriend(uid, name);
-				me.scores[index] = score;
-				m_FriendScores.Add(me);
+				FBprofile friend = FBprofile.FBfriend(uid, name);
+				friend.scores[index] = score;
+				m_FriendScores.Add(friend);
 			}
 		}
 		Keys.SetString("Social_CloudScore_Friends_Cache" + RenmetraGameID[index], text);

@@ -46,66 +46,66 @@ public class InterstialManager : MonoBehaviour
         /// </summary>
         public static InterstitialCondition Parse(string data)
         {
-            string[] odn = data.Split(",".ToCharArray());
+            string[] columns = data.Split(",".ToCharArray());
             InterstitialCondition ic = new InterstitialCondition();
-            ic.id = int.Parse(odn[0]);
-            ic.platform = (Platform)System.Enum.Parse(typeof(Platform),odn[1]);
-            ic.key_point = (KeyPoint)System.Enum.Parse(typeof(KeyPoint), odn[2]);
-            if (odn[3] == string.Empty)
+            ic.id = int.Parse(columns[0]);
+            ic.platform = (Platform)System.Enum.Parse(typeof(Platform),columns[1]);
+            ic.key_point = (KeyPoint)System.Enum.Parse(typeof(KeyPoint), columns[2]);
+            if (columns[3] == string.Empty)
             {
                 ic.minTimeSinceFirstInstall = 0;
             }
             else
             {
-                ic.minTimeSinceFirstInstall = int.Parse(odn[3]);
+                ic.minTimeSinceFirstInstall = int.Parse(columns[3]);
             }
-            if (odn[4] == string.Empty)
+            if (columns[4] == string.Empty)
             {
                 ic.maxTimeSinceFirstInstall = 10000000;
             }
             else
             {
-                ic.maxTimeSinceFirstInstall = int.Parse(odn[4]);
+                ic.maxTimeSinceFirstInstall = int.Parse(columns[4]);
             }
-            if (odn[5] == string.Empty)
+            if (columns[5] == string.Empty)
             {
                 ic.minTimeSinceSessionStart = 0;
             }
             else
             {
-                ic.minTimeSinceSessionStart = int.Parse(odn[5]);
+                ic.minTimeSinceSessionStart = int.Parse(columns[5]);
             }
-            if (odn[6] == string.Empty)
+            if (columns[6] == string.Empty)
             {
                 ic.maxTimeSinceSessionStart = 10000000;
             }
             else
             {
-                ic.maxTimeSinceSessionStart = int.Parse(odn[6]);
+                ic.maxTimeSinceSessionStart = int.Parse(columns[6]);
             }
-            if (odn[7] == string.Empty)
+            if (columns[7] == string.Empty)
             {
                 ic.minTimeSinceLastSession = 0;
             }
             else
             {
-                ic.minTimeSinceLastSession = int.Parse(odn[7]);
+                ic.minTimeSinceLastSession = int.Parse(columns[7]);
             }
-            if (odn[8] == string.Empty)
+            if (columns[8] == string.Empty)
             {
                 ic.maxTimeSinceLastSession = 10000000;
             }
             else
             {
-                ic.maxTimeSinceLastSession = int.Parse(odn[8]);
+                ic.maxTimeSinceLastSession = int.Parse(columns[8]);
             }
-            ic.frecuency = odn[9];
+            ic.frecuency = columns[9];
             // Networks and zone ids are pipe-separated and paired by position. initAds and show do
             // nothing when the two counts differ.
-            ic.networks = odn[10].Split("|".ToCharArray());
-            ic.zoneIDs = odn[11].Split("|".ToCharArray());
+            ic.networks = columns[10].Split("|".ToCharArray());
+            ic.zoneIDs = columns[11].Split("|".ToCharArray());
             // Any value starting with "Y" makes the rule blocking.
-            ic.blocking = odn[12].StartsWith("Y");
+            ic.blocking = columns[12].StartsWith("Y");
 
 
 
@@ -321,11 +321,11 @@ public class InterstialManager : MonoBehaviour
     /// </summary>
     public static bool isFloodProtected()
     {
-        string datetimelss = PlayerPrefs.GetString("last_interstitial_time", string.Empty);
-        if (!string.IsNullOrEmpty(datetimelss))
+        string lastInterstitialText = PlayerPrefs.GetString("last_interstitial_time", string.Empty);
+        if (!string.IsNullOrEmpty(lastInterstitialText))
         {
-            System.DateTime ldt = System.DateTime.Parse(datetimelss, System.Globalization.CultureInfo.InvariantCulture);
-            int seconds = (int)(System.DateTime.Now - ldt).TotalSeconds;
+            System.DateTime lastInterstitialTime = System.DateTime.Parse(lastInterstitialText, System.Globalization.CultureInfo.InvariantCulture);
+            int seconds = (int)(System.DateTime.Now - lastInterstitialTime).TotalSeconds;
             if (seconds >= FLOOD_PROTECTION)
             {
                 return false;
@@ -417,11 +417,8 @@ public class InterstialManager : MonoBehaviour
     /// </summary>
     private IEnumerator GetInterstitialsFromServer()
     {
-        string salida = string.Empty;
-        salida = GameStates.GetTextFile("interstitials");
+        string salida = GameStates.GetTextFile("interstitials");
         string url = "http://cloudsave.gamestudio.example/get_interstitials.php?g=pricemadness";
-
-        string text = string.Empty;
 
         WWW connector = new WWW(url);
         yield return connector;// operacion asincrona

@@ -276,7 +276,7 @@ public class Leaderboard : UIBase {
 						() => {
 							Dictionary<string,string> form = new Dictionary<string,string>();
 							form.Add("acc", "add");
-							form.Add("id", userId+"");
+							form.Add("id", userId);
 							
 							God.ui.uiActual.LoadingIn();
 							God.connection.postUrl(Connection.precioUrl+"amigos.php", form, new Connection.GeneralCallback((res, succ)=> {

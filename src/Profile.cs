@@ -407,11 +407,11 @@ public class Profile : UIBase
             }
         } else if (logro.tier.Count > 1) {
             // A paid active tier counts as finished, so it adds a star.
-            int j2 = (paid ? logro.active + 1 : logro.active);
+            int tiersDone = (paid ? logro.active + 1 : logro.active);
             // Stars count the tiers finished out of 5; e.g. 4 tiers, active 1, not paid: 1/4*5 =
             // 1.25, truncated to 1, then 2 if the count already meets this tier. The result is
             // capped at 5.
-            stars = (int) ((float)(j2) / (float)(logro.tier.Count) * 5f);
+            stars = (int) ((float)(tiersDone) / (float)(logro.tier.Count) * 5f);
             if(logro.Count >= tier) {
                 stars++;
             }
