@@ -28,13 +28,13 @@ public class AdVideoManager : MonoBehaviour {
 
         // Comma-separated network ids. Unknown ids are skipped, and the order here decides which
         // network is tried first.
-        string idp = "unityads";
-        if (!string.IsNullOrEmpty(idp))
+        string networkIds = "unityads";
+        if (!string.IsNullOrEmpty(networkIds))
         {
-            string[] ids = idp.Split(",".ToCharArray());
-            foreach (string idp2 in ids)
+            string[] ids = networkIds.Split(",".ToCharArray());
+            foreach (string id in ids)
             {
-                switch (idp2)
+                switch (id)
                 {
                     case "adcolony":
                         plataformas.Add(new AdVideoPlatformAdcolony());

@@ -61,22 +61,22 @@ public class CPartida
 
 		isSinglePlayer = FisSinglePlayer;
 
-		JSONObject j11 = new JSONObject(Fq_usuario_1.str);
-		JSONObject j22 = new JSONObject(Fq_usuario_2.str);
+		JSONObject quesitosJson1 = new JSONObject(Fq_usuario_1.str);
+		JSONObject quesitosJson2 = new JSONObject(Fq_usuario_2.str);
 		
-		if (j11.list != null)
+		if (quesitosJson1.list != null)
 		{
-			foreach (JSONObject jj in j11.list)
+			foreach (JSONObject quesito in quesitosJson1.list)
 			{
-				quesitos_usuario_1.Add(jj.getI());
+				quesitos_usuario_1.Add(quesito.getI());
 			}
 		}
 		
-		if (j22.list != null)
+		if (quesitosJson2.list != null)
 		{
-			foreach (JSONObject jj in j22.list)
+			foreach (JSONObject quesito in quesitosJson2.list)
 			{
-				quesitos_usuario_2.Add(jj.getI());
+				quesitos_usuario_2.Add(quesito.getI());
 			}
 		}
 

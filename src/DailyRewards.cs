@@ -72,14 +72,14 @@ public class DailyRewards : UIBase {
 		// The coming midnight, which Update counts down to.
 		tomorrow = Utils.getNow ().Subtract (Utils.getNow ().TimeOfDay).AddDays(1);
 		TimeSpan oneDay = new TimeSpan (1, 0, 0, 0);
-		DateTime tempTime = Utils.getNow ().Subtract (Utils.getNow ().TimeOfDay);
-		DateTime OneDayAgo = tempTime.Subtract (oneDay);
+		DateTime startOfToday = Utils.getNow ().Subtract (Utils.getNow ().TimeOfDay);
+		DateTime startOfYesterday = startOfToday.Subtract (oneDay);
 
 		// Playable only if the last change fell on the previous calendar day. Example: cleared
 		// Monday 23:00, it is open all Tuesday, and from Wednesday 00:00 the day counts as missed.
-		if (dailyTime < tempTime && dailyTime >= OneDayAgo) {
+		if (dailyTime < startOfToday && dailyTime >= startOfYesterday) {
 			newRetoAvailable = true;
-		} else if (dailyTime < OneDayAgo) {
+		} else if (dailyTime < startOfYesterday) {
 			
 			// A missed day restarts the ladder at step 0, stamped now, so it reopens only
 			// tomorrow.
@@ -128,7 +128,7 @@ public class DailyRewards : UIBase {
 
         dailyReto++;
 		// After the fifth tier the ladder starts over at step 0.
-		if (dailyReto >= 5) {
+		if (dailyReto >= maxReto) {
 			dailyReto = 0;
 		}
 
@@ -150,7 +150,7 @@ public class DailyRewards : UIBase {
 	public void UpdateData(){	
 		// Refreshes newRetoAvailable and applies any missed-day reset before the slots are drawn.
 		isRetoAvailable ();
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < maxReto; i++) {
 			if(i < dailyReto){
 				actives [i].SetActive (true);
 				disableds [i].SetActive (false);
@@ -179,9 +179,9 @@ public class DailyRewards : UIBase {
 
 	}
 
-	public void buttonStartDaily(int i){
-		// i is 1-based. Only the current step starts, and only while it is open.
-		if (i - 1 == dailyReto && isRetoAvailable()) {
+	public void buttonStartDaily(int step){
+		// step is 1-based. Only the current step starts, and only while it is open.
+		if (step - 1 == dailyReto && isRetoAvailable()) {
 			ScreenDailyQuestion ();
 		}
 	}

@@ -251,15 +251,13 @@ public class FacebookTaggableFriend
 
     public Camigo convertToCAmigo()
     {
-        Camigo new_camigo = new Camigo() {
+        return new Camigo() {
             id = id.GenerateIntFromString(),
             nombre = name,
             nivel = 1,
             url = this.picture.data.url,
             id_request_fb = this.id
         };
-
-        return new_camigo;
     }
 }
 

@@ -123,12 +123,12 @@ public class Friends : UIBase
         int count = 0;
 
 		// Borrar elementos fuera de lista
-		int[] busquedasIds = new int[this.uiboxes.Count];
-		this.uiboxes.Keys.CopyTo(busquedasIds, 0);
-		foreach (int idbusquedaid in busquedasIds) {
-			if (!this.busquedas.ContainsKey(idbusquedaid)) {
-				Destroy (this.uiboxes[idbusquedaid].gameObject);
-				this.uiboxes.Remove(idbusquedaid);
+		int[] shownIds = new int[this.uiboxes.Count];
+		this.uiboxes.Keys.CopyTo(shownIds, 0);
+		foreach (int shownId in shownIds) {
+			if (!this.busquedas.ContainsKey(shownId)) {
+				Destroy (this.uiboxes[shownId].gameObject);
+				this.uiboxes.Remove(shownId);
 			}
 		}
 

@@ -50,9 +50,9 @@ public class QuestionTheme : PopupBase {
         if (cat.image != null) {
             // Pivot at bottom-left, 128 pixels per unit. A new sprite is built each time the popup
             // opens.
-            Sprite S = Sprite.Create (cat.image, new Rect (0, 0, cat.image.width, cat.image.height), Vector2.zero, 128);
+            Sprite sprite = Sprite.Create (cat.image, new Rect (0, 0, cat.image.width, cat.image.height), Vector2.zero, 128);
             if (catIcon != null) {
-                catIcon.sprite = S;
+                catIcon.sprite = sprite;
             }
         }
 

@@ -202,14 +202,14 @@ public class Resultado : UIBase {
 		// entries.
 		for(int i=0;i<6;i++) {
 			if(quesitosA.Contains(i+1)) {
-				iconosA[i].gameObject.SetActive(true);
+				iconosA[i].SetActive(true);
 			} else {
-				iconosA[i].gameObject.SetActive(false);
+				iconosA[i].SetActive(false);
 			}
 			if(quesitosB.Contains(i+1)) {
-				iconosB[i].gameObject.SetActive(true);
+				iconosB[i].SetActive(true);
 			} else {
-				iconosB[i].gameObject.SetActive(false);
+				iconosB[i].SetActive(false);
 			}
 		}
 	}

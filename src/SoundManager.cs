@@ -92,10 +92,10 @@ public class SoundManager : MonoBehaviour
         this.saveState();
     }
 
-    public void setSoundState(bool news)
+    public void setSoundState(bool enabled)
     {
-        this.soundEnabled = news;
-        this.musicEnabled = news;
+        this.soundEnabled = enabled;
+        this.musicEnabled = enabled;
         if (this.musicEnabled) {
             this.audio.Play();
         }
