@@ -139,10 +139,7 @@ public class DuelTests : TwoPlayerTest
 		try
 		{
 			Do("tap Wheel EndRotation 0", "tap PrevioDuelo configurarDuelo", "tap PrevioDuelo botonCategoria1 4");
-			string server = Connection.precioUrl;
-			Connection.precioUrl = "http://127.0.0.1:9/";
-			try { Do("tap PrevioDuelo botonCategoria2 2"); }
-			finally { Connection.precioUrl = server; }
+			DoUnreachable("tap PrevioDuelo botonCategoria2 2");
 			Assert.Contains("popup: PrevioDuelo", Show());
 			Do("tap PrevioDuelo configurarDuelo", "tap PrevioDuelo botonCategoria2 2");
 			Assert.Contains("popup: PrevioDuelo", Show());

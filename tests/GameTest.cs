@@ -57,6 +57,15 @@ public abstract class GameTest
 		foreach (string line in lines) Commands.Run(line, output);
 	}
 
+	/// <summary>Runs play/ commands while the game server's address points at a closed port.</summary>
+	protected void DoUnreachable(params string[] lines)
+	{
+		string server = Connection.precioUrl;
+		Connection.precioUrl = "http://127.0.0.1:9/";
+		try { Do(lines); }
+		finally { Connection.precioUrl = server; }
+	}
+
 	/// <summary>What `show` prints now.</summary>
 	protected string Show()
 	{

@@ -57,10 +57,7 @@ public class MatchTests : PlayTest
 		Assert.Equal(2, God.app.partidas_finalizadas.Count);
 		Assert.Empty(God.app.partidas_tu_turno);
 
-		string server = Connection.precioUrl;
-		Connection.precioUrl = "http://127.0.0.1:9/";
-		try { Do("tap Home ScreenNewGame", "tap God/uiController/newGame/toggleAmigos set_isOn False", "tap God/uiController/newGame/toggleAleatorio set_isOn True", "tap NewGame Continue"); }
-		finally { Connection.precioUrl = server; }
+		DoUnreachable("tap Home ScreenNewGame", "tap God/uiController/newGame/toggleAmigos set_isOn False", "tap God/uiController/newGame/toggleAleatorio set_isOn True", "tap NewGame Continue");
 		Assert.Equal(2, God.app.partidas_finalizadas.Count);
 	}
 

@@ -180,10 +180,7 @@ public class SocialTests : SocialPartTest
 		Assert.Equal("1", TextAt(Board + "textNumPag"));
 		Assert.True(int.Parse(TextAt(Board + "myPosition")) <= world - 10);
 
-		string server = Connection.precioUrl;
-		Connection.precioUrl = "http://127.0.0.1:9/";
-		try { Do("tap Leaderboard initGlobalData"); }
-		finally { Connection.precioUrl = server; }
+		DoUnreachable("tap Leaderboard initGlobalData");
 		Assert.False(God.ui.loading.gameObject.activeSelf);
 	}
 }
